@@ -1,0 +1,17 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class FontController : MonoBehaviour {
+    public Font androidFont;
+    public Font iosFont;
+
+    // Use this for initialization
+    void Start() {
+        // Only active Text objects present when Start runs are found.
+        Text[] allObjects = FindObjectsOfType(typeof(Text)) as Text[];
+
+        foreach (Text text in allObjects) {
+
+        }
+    }
+}
