@@ -11,7 +11,12 @@ public class FontController : MonoBehaviour {
         Text[] allObjects = FindObjectsOfType(typeof(Text)) as Text[];
 
         foreach (Text text in allObjects) {
-
+            if (Application.platform == RuntimePlatform.Android) {
+                text.font = androidFont;
+            }
+            else if (Application.platform == RuntimePlatform.IPhonePlayer) {
+                text.font = iosFont;
+            }
         }
     }
 }

@@ -99,7 +99,7 @@ public class ModularTerrain : MonoBehaviour
     /// <summary>
     /// Starts every category again. Points still in the used lists stay taken.
     /// </summary>
-    private void OnEnabled()
+    private void OnEnable()
     {
         if (minePrefabs.Length > 0)
         {
@@ -126,7 +126,7 @@ public class ModularTerrain : MonoBehaviour
     /// Destroys what was spawned and frees every point. It re-enables the trigger so the section
     /// can request again.
     /// </summary>
-    private void OnDisabled()
+    private void OnDisable()
     {
         foreach (GameObject go in spawnedMines)
         {

@@ -326,7 +326,7 @@ public class UiAnimation : MonoBehaviour {
         }
     }
 
-    void OnLevelLoaded() {
+    void OnLevelWasLoaded(int level) {
         if (animateOnLevelLoaded) {
             Animate(false);
         }
@@ -470,6 +470,7 @@ public class UiAnimation : MonoBehaviour {
                 }
                 yield return new WaitForSeconds(postMoveBackYield);
             }
+            moving = false;
         }
         // Post Move
         if (moveCallEventsOnEnd) {
@@ -597,7 +598,7 @@ public class UiAnimation : MonoBehaviour {
                         targetImage.color = Color32.Lerp(targetImage.color, endColor, colorSpeed);
                     }
                     // Snap To End
-                    if (Vector4.Distance(new Vector4(targetImage.color.r, targetImage.color.g, targetImage.color.b, targetImage.color.a), new Vector4(endColor.r, endColor.g, endColor.b, endColor.a)) < colorSnapThreshold) {
+                    if (Vector4.Distance(new Vector4(((Color32)targetImage.color).r, ((Color32)targetImage.color).g, ((Color32)targetImage.color).b, ((Color32)targetImage.color).a), new Vector4(endColor.r, endColor.g, endColor.b, endColor.a)) < colorSnapThreshold) {
                         targetImage.color = endColor;
                     }
                     // If Target End Is Reached
@@ -625,7 +626,7 @@ public class UiAnimation : MonoBehaviour {
                             targetImage.color = Color32.Lerp(targetImage.color, startColor, colorSpeed);
                         }
                         // Snap To Start
-                        if (Vector4.Distance(new Vector4(targetImage.color.r, targetImage.color.g, targetImage.color.b, targetImage.color.a), new Vector4(startColor.r, startColor.g, startColor.b, startColor.a)) < colorSnapThreshold) {
+                        if (Vector4.Distance(new Vector4(((Color32)targetImage.color).r, ((Color32)targetImage.color).g, ((Color32)targetImage.color).b, ((Color32)targetImage.color).a), new Vector4(startColor.r, startColor.g, startColor.b, startColor.a)) < colorSnapThreshold) {
                             targetImage.color = startColor;
                         }
                         // If Target Start Is Reached

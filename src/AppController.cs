@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace ObEN {
+    public class AppController : MonoBehaviour {
+    }
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Each test starts the engine afresh, with the start's scenes registered.</summary>
+public abstract class EngineTest {
+    protected EngineTest() {
+        Host.Reset();
+        Scenes.Register();
+    }
+
+    protected static T[] Find<T>() where T : Component {
+        return (T[])Object.FindObjectsOfType(typeof(T));
+    }
+
+    /// <summary>Loads the scene and runs the frame that builds it.</summary>
+    protected static void Load(int buildIndex) {
+        SceneManager.LoadScene(buildIndex);
+        Host.Step();
+    }
+}
