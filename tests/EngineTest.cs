@@ -9,6 +9,7 @@ public abstract class EngineTest {
     protected EngineTest() {
         Host.Reset();
         Scenes.Register();
+        Random.InitState(1);
     }
 
     protected static T[] Find<T>() where T : Component {
