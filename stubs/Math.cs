@@ -127,10 +127,6 @@ namespace UnityEngine {
             t = Math.Clamp(t, 0f, 1f);
             return new Color32((byte)(a.r + (b.r - a.r) * t), (byte)(a.g + (b.g - a.g) * t), (byte)(a.b + (b.b - a.b) * t), (byte)(a.a + (b.a - a.a) * t));
         }
-
-        public override string ToString() {
-            return $"RGBA({r}, {g}, {b}, {a})";
-        }
     }
 
     public static class Mathf {
