@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using static Scenes;
 
 /// <summary>
 /// The start: plays the host's part. It loads the boot scene and runs frames, pressing Escape and the
@@ -69,11 +70,7 @@ public static class Program {
         Console.WriteLine("The application quit.");
     }
 
-    static T[] Find<T>() where T : Component {
-        return (T[])UnityEngine.Object.FindObjectsOfType(typeof(T));
-    }
-
     static string Showing(MenuController menu) {
-        return string.Join(", ", new[] { menu.mainMenu, menu.howToPlay, menu.credits, menu.quitScreen }.Where(p => p.activeSelf).Select(p => p.name));
+        return string.Join(", ", Shown(menu).Select(p => p.name));
     }
 }

@@ -144,6 +144,15 @@ public static class Scenes {
         return Enumerable.Range(0, count).Select(i => Child(name + i, piece.transform, new Vector3(i % 2 * 4 - 2, 0, 2 + i * 3)).transform).ToArray();
     }
 
+    public static T[] Find<T>() where T : Component {
+        return (T[])UnityEngine.Object.FindObjectsOfType(typeof(T));
+    }
+
+    /// <summary>The menu's panels that are showing.</summary>
+    public static GameObject[] Shown(MenuController menu) {
+        return new[] { menu.mainMenu, menu.howToPlay, menu.credits, menu.quitScreen }.Where(p => p.activeSelf).ToArray();
+    }
+
     /// <summary>A root that wakes only when Wake activates it.</summary>
     public static GameObject Root(string name) {
         GameObject root = new GameObject(name);

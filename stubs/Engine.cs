@@ -35,7 +35,7 @@ namespace UnityEngine {
 
         /// <summary>The components of that type on active objects of the scene, in an array of that type.</summary>
         public static Object[] FindObjectsOfType(Type type) {
-            Component[] found = Host.objects.Where(o => o.activeInHierarchy && o.inScene).SelectMany(o => o.components).Where(type.IsInstanceOfType).ToArray();
+            Component[] found = Host.objects.Where(o => o.live).SelectMany(o => o.components).Where(type.IsInstanceOfType).ToArray();
             Array result = Array.CreateInstance(type, found.Length);
             found.CopyTo(result, 0);
             return (Object[])result;
@@ -63,8 +63,12 @@ namespace UnityEngine {
             get { return activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
         }
 
-        /// <summary>Neither destroyed nor part of a prefab: only such objects get messages and are found.</summary>
-        internal bool inScene {
+        /// <summary>Active, and neither destroyed nor part of a prefab: only such objects get messages and are found.</summary>
+        internal bool live {
+            get { return activeInHierarchy && inScene; }
+        }
+
+        bool inScene {
             get { return !destroyed && (transform.parent == null ? !template : transform.parent.gameObject.inScene); }
         }
 

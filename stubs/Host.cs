@@ -149,7 +149,7 @@ namespace UnityEngine {
         }
 
         internal static void Refresh(MonoBehaviour behaviour) {
-            bool live = behaviour.gameObject.activeInHierarchy && behaviour.gameObject.inScene;
+            bool live = behaviour.gameObject.live;
             if (live == behaviour.live) {
                 return;
             }

@@ -12,10 +12,6 @@ public abstract class EngineTest {
         Random.InitState(1);
     }
 
-    protected static T[] Find<T>() where T : Component {
-        return (T[])Object.FindObjectsOfType(typeof(T));
-    }
-
     /// <summary>Loads the scene and runs the frame that builds it.</summary>
     protected static void Load(int buildIndex) {
         SceneManager.LoadScene(buildIndex);

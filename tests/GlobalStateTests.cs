@@ -4,6 +4,7 @@ using System.Linq;
 using NAudio.Wave;
 using UnityEngine;
 using Xunit;
+using static Scenes;
 
 public class GlobalStateTests : EngineTest {
     static readonly string downloads = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "test-downloads")).FullName;

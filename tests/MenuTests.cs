@@ -2,12 +2,9 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Scenes;
 
 public class MenuTests : EngineTest {
-    static GameObject[] Shown(MenuController menu) {
-        return new[] { menu.mainMenu, menu.howToPlay, menu.credits, menu.quitScreen }.Where(p => p.activeSelf).ToArray();
-    }
-
     [Fact]
     public void BootLoadsTheMenu() {
         Load(0);

@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Scenes;
 
 public class UiTests : EngineTest {
     static readonly Vector3 bottomLeft = Vector3.zero, topRight = new Vector3(100, 100, 0);

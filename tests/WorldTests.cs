@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Scenes;
 
 public class WorldTests : EngineTest {
     ModularTerrain start;
