@@ -63,7 +63,7 @@ public static class Program {
         Host.KeyUp(KeyCode.Escape);
         Host.Step();
         Console.WriteLine("Escape -> showing " + Showing(menu));
-        Host.Send(menu.gameObject, "Quit");
+        menu.Quit();
         while (!Host.QuitRequested) {
             Host.Step();
         }

@@ -76,7 +76,7 @@ public class MenuController : MonoBehaviour {
         // references.
         SceneManager.LoadScene(2);
     }
-    void Quit()
+    public void Quit()
     {
         print("Quit Game");
         Application.Quit();

@@ -319,6 +319,10 @@ public class UiAnimation : MonoBehaviour {
     }
 
     void OnDisable() {
+        // The engine stops this object's coroutines here, so no channel stays busy.
+        moving = false;
+        scaling = false;
+        coloring = false;
         if (resetOnDisable) {
             // Calling Awake again reapplies the pivot and, if snapToSettingsOnAwake is set, the
             // start state; nothing happens beyond the pivot when that flag is off.
@@ -392,11 +396,12 @@ public class UiAnimation : MonoBehaviour {
                 }
                 yield return new WaitForSeconds(postMidPositionYield);
                 if (yieldForEndPosition) {
-                    // Blocks until CallEndPosition sets the flag; the flag is never cleared
-                    // afterward, so later runs pass straight through.
+                    // Blocks until CallEndPosition sets the flag; the request is then consumed so
+                    // each run waits for its own call.
                     while (!callEndPosition) {
                         yield return new WaitForSeconds(0.1f);
                     }
+                    callEndPosition = false;
                 }
                 targetPos = false;
             }
@@ -425,11 +430,12 @@ public class UiAnimation : MonoBehaviour {
 
                 bool finishedMovingBack = false;
                 if (yieldForMoveBack) {
-                    // Blocks until CallMoveBack is called; like callEndPosition, this flag stays
-                    // set for later runs.
+                    // Blocks until CallMoveBack is called; like callEndPosition, the request is
+                    // consumed.
                     while (!callMoveBack) {
                         yield return new WaitForSeconds(0.1f);
                     }
+                    callMoveBack = false;
                 }
                 if (backThruMidPosition) {
                     while (!finishedMovingBack) {
@@ -471,14 +477,14 @@ public class UiAnimation : MonoBehaviour {
                 yield return new WaitForSeconds(postMoveBackYield);
             }
             moving = false;
-        }
-        // Post Move
-        if (moveCallEventsOnEnd) {
-            EventInvoke();
-        }
-        // Loop
-        if (loopMove) {
-            StartCoroutine(CallMove(false));
+            // Post Move
+            if (moveCallEventsOnEnd) {
+                EventInvoke();
+            }
+            // Loop
+            if (loopMove) {
+                StartCoroutine(CallMove(false));
+            }
         }
     }
     /// <summary>

@@ -26,7 +26,8 @@ public class MenuTests : EngineTest {
         Host.KeyUp(KeyCode.Escape);
         Host.Step();
         Assert.Equal(new[] { menu.quitScreen }, Shown(menu));
-        Host.Send(menu.gameObject, "Quit");
+        // The quit screen's button calls Quit, which a button can bind only while it is public.
+        menu.Quit();
         Assert.True(Host.QuitRequested);
 
         GlobalState.instance = null;

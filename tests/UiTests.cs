@@ -150,9 +150,10 @@ public class UiTests : EngineTest {
     [Fact]
     public void ASecondAnimateIsIgnoredUnlessForced() {
         UiAnimation animation = Panel(a => {
-            a.scale = true;
-            a.scaleSpeed = 0.1f;
+            a.scale = a.move = a.moveCallEventsOnEnd = true;
+            a.scaleSpeed = a.moveSpeed = 0.1f;
             a.endScale = new Vector3(10, 10, 10);
+            a._endPosition = Pivot.TopRight;
         });
         Transform panel = animation.transform;
         animation.Animate(false);
@@ -161,6 +162,7 @@ public class UiTests : EngineTest {
         animation.Animate(false);
         Host.Step();
         Assert.True(panel.localScale.x > before);
+        Assert.Equal(0, events);
         animation.Animate(true);
         Host.Step();
         Assert.Equal(Vector3.zero, panel.localScale);
@@ -179,6 +181,16 @@ public class UiTests : EngineTest {
         Assert.True(RunUntil(() => onStart.transform.position == topRight && onEnable.transform.position == topRight));
         onEnable.gameObject.SetActive(false);
         Assert.Equal(bottomLeft, onEnable.transform.position);
+
+        // Stopped halfway by a deactivation that resets nothing, it still runs when enabled again.
+        UiAnimation stopped = Panel(a => {
+            a.move = a.animateOnEnabled = true;
+            a._endPosition = Pivot.TopRight;
+        });
+        Host.Step(3);
+        stopped.gameObject.SetActive(false);
+        stopped.gameObject.SetActive(true);
+        Assert.True(RunUntil(() => stopped.transform.position == topRight));
 
         Host.AddScene(3, () => Panel(a => {
             a.move = a.animateOnLevelLoaded = true;
