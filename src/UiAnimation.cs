@@ -604,7 +604,8 @@ public class UiAnimation : MonoBehaviour {
                         targetImage.color = Color32.Lerp(targetImage.color, endColor, colorSpeed);
                     }
                     // Snap To End
-                    if (Vector4.Distance(new Vector4(((Color32)targetImage.color).r, ((Color32)targetImage.color).g, ((Color32)targetImage.color).b, ((Color32)targetImage.color).a), new Vector4(endColor.r, endColor.g, endColor.b, endColor.a)) < colorSnapThreshold) {
+                    Color32 current = targetImage.color;
+                    if (Vector4.Distance(new Vector4(current.r, current.g, current.b, current.a), new Vector4(endColor.r, endColor.g, endColor.b, endColor.a)) < colorSnapThreshold) {
                         targetImage.color = endColor;
                     }
                     // If Target End Is Reached
@@ -632,7 +633,8 @@ public class UiAnimation : MonoBehaviour {
                             targetImage.color = Color32.Lerp(targetImage.color, startColor, colorSpeed);
                         }
                         // Snap To Start
-                        if (Vector4.Distance(new Vector4(((Color32)targetImage.color).r, ((Color32)targetImage.color).g, ((Color32)targetImage.color).b, ((Color32)targetImage.color).a), new Vector4(startColor.r, startColor.g, startColor.b, startColor.a)) < colorSnapThreshold) {
+                        Color32 current = targetImage.color;
+                        if (Vector4.Distance(new Vector4(current.r, current.g, current.b, current.a), new Vector4(startColor.r, startColor.g, startColor.b, startColor.a)) < colorSnapThreshold) {
                             targetImage.color = startColor;
                         }
                         // If Target Start Is Reached
