@@ -277,7 +277,7 @@ public class GlobalState : MonoBehaviour {
 
         string randomFileName = videoFileName + "_" + DateTime.Today.Day.ToString() + "_" + DateTime.Today.Month.ToString() + "_" + DateTime.Today.Year.ToString() + "_" + DateTime.Now.TimeOfDay.Hours.ToString() + "_" + DateTime.Now.TimeOfDay.Minutes.ToString() + "_" + DateTime.Now.TimeOfDay.Seconds.ToString() + extension;
 
-        return randomFileName; ;
+        return randomFileName;
     }
 
 
@@ -621,7 +621,7 @@ public class GlobalState : MonoBehaviour {
         print(encoding.ToString());
 
         // Every encoding except TXT is forced to HTML.
-        if ( (encoding != FileType.TXT) ) {
+        if (encoding != FileType.TXT) {
 
             if (debugMode == true) {
                 print("Inproper Encoding: " + encoding.ToString() + " Auto Set Applied.");
