@@ -167,8 +167,8 @@ public class ModularTerrain : MonoBehaviour
     {
         yield return new WaitForEndOfFrame();
 
-        int ssetMinesAmmount = UnityEngine.Random.Range(Mathf.RoundToInt(minMaxMines.x), Mathf.RoundToInt(minMaxMines.y));
-        for (int i = 0; i < ssetMinesAmmount; i++)
+        int setMinesAmmount = UnityEngine.Random.Range(Mathf.RoundToInt(minMaxMines.x), Mathf.RoundToInt(minMaxMines.y));
+        for (int i = 0; i < setMinesAmmount; i++)
         {
             int randomMine = UnityEngine.Random.Range(0, minePrefabs.Length);
             // Parented to this section so it moves and is destroyed with it. It keeps the prefab's
@@ -262,8 +262,8 @@ public class ModularTerrain : MonoBehaviour
         {
             int randomSpecial = UnityEngine.Random.Range(1, 300);
 
-            int randomEnv = UnityEngine.Random.Range(0, enemyPrefabs.Length);
-            GameObject spawn = Instantiate(enemyPrefabs[randomEnv], transform);
+            int randomEnemy = UnityEngine.Random.Range(0, enemyPrefabs.Length);
+            GameObject spawn = Instantiate(enemyPrefabs[randomEnemy], transform);
 
             int randomSpawnPoint = 0;
             bool ready = false;
