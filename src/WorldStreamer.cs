@@ -47,7 +47,7 @@ public class WorldStreamer : MonoBehaviour {
             currentObjects.Remove(currentObjects[1]);
         }
 
-        // 5. CHECK TO SEE IF NOT OBJECT ALREADY EXISTS IN World.
+        // CHECK TO SEE IF NOT OBJECT ALREADY EXISTS IN World.
         int ran = Random.Range(0, queue.Count);
         if (currentObjects.Count > 1) {
             bool ready = false;
@@ -68,13 +68,13 @@ public class WorldStreamer : MonoBehaviour {
         int cur = currentObjects.Count - 1;
         print(currentObjects[cur].gameObject.name);
 
-        // 2. PLACE OBJECT IN NEXT SET POSITION
+        // PLACE OBJECT IN NEXT SET POSITION
         queue[ran].gameObject.transform.SetParent(startObj.transform);
         queue[ran].gameObject.SetActive(true);
         // Placing at the last piece's endPoint keeps the track continuous.
         queue[ran].transform.position = currentObjects[cur].endPoint.position;
 
-        // 3. PLACE OBJECT INTO ACTIVE LIST
+        // PLACE OBJECT INTO ACTIVE LIST
         currentObjects.Add(queue[ran]);
     }
 
